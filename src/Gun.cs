@@ -103,6 +103,7 @@ public class Gun : MonoBehaviour {
 				StartCoroutine(ShotDelay());
 
 				gameScripts.GetComponent<TestRecoil>().ShotRecoil();
+				gameScripts.GetComponent<Crosshair>().StartCrossRecoil();
 			} else {
 				if (Input.GetKeyDown(KeyCode.Mouse0)) {
 					GetComponent<AudioSource>().PlayOneShot(trigger, 1);

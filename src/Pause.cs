@@ -23,6 +23,9 @@ public class Pause : MonoBehaviour {
 	}
 
 	void Update () {
+		if (Input.GetKeyDown(KeyCode.Escape)) {
+			if (isPause) PauseOff(); else PauseOn();
+		}
 	}
 
 	public void PauseOn () {
