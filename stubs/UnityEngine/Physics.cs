@@ -156,9 +156,8 @@ namespace UnityEngine {
 					continue;
 				}
 				if (enter <= maxDistance) {
-					Vector3 normal = Vector3.zero;
 					float sign = Axis(dir, enterAxis) > 0 ? -1 : 1;
-					normal = enterAxis == 0 ? new Vector3(sign, 0, 0) : enterAxis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
+					Vector3 normal = enterAxis == 0 ? new Vector3(sign, 0, 0) : enterAxis == 1 ? new Vector3(0, sign, 0) : new Vector3(0, 0, sign);
 					hits.Add(new RaycastHit { collider = c, point = origin + dir * enter, normal = normal, distance = enter });
 				}
 			}
