@@ -61,13 +61,11 @@ namespace UnityEngine {
 				}
 			}
 			coroutines.RemoveAll(c => c.done);
-			foreach (Component c in components.ToArray()) {
-				if (c is AI.NavMeshAgent agent && IsLive(agent)) {
-					agent.Move(Time.deltaTime);
-				}
-				if (c is Animator animator && !animator.destroyed) {
-					animator.SendDueEvents();
-				}
+			foreach (AI.NavMeshAgent agent in Live<AI.NavMeshAgent>()) {
+				agent.Move(Time.deltaTime);
+			}
+			foreach (Animator animator in components.OfType<Animator>().ToArray()) {
+				animator.SendDueEvents();
 			}
 			GUI.drawn.Clear();
 			foreach (MonoBehaviour behaviour in Started()) {

@@ -94,9 +94,9 @@ namespace UnityEngine {
 		}
 
 		/// <summary>Calls the named method, private too, on each MonoBehaviour of this object.</summary>
-		public void SendMessage (string methodName) {
+		public void SendMessage (string methodName, object value = null) {
 			foreach (MonoBehaviour behaviour in GetComponents<MonoBehaviour>()) {
-				Engine.Call(behaviour, methodName);
+				Engine.Call(behaviour, methodName, value);
 			}
 		}
 

@@ -178,12 +178,6 @@ namespace UnityEngine {
 			return aMin.x < bMax.x && aMax.x > bMin.x && aMin.y < bMax.y && aMax.y > bMin.y && aMin.z < bMax.z && aMax.z > bMin.z;
 		}
 
-		static void Send (Collider to, string message, object argument) {
-			foreach (MonoBehaviour behaviour in to.GetComponents<MonoBehaviour>()) {
-				Engine.Call(behaviour, message, argument);
-			}
-		}
-
 		/// <summary>One step: bodies fall and move, joints carry their bodies, contacts begin and end.</summary>
 		internal static void Step (float dt) {
 			foreach (Rigidbody body in Engine.Live<Rigidbody>()) {
@@ -219,18 +213,18 @@ namespace UnityEngine {
 						continue;
 					}
 					if (a.isTrigger || b.isTrigger) {
-						Send(a, "OnTriggerEnter", b);
-						Send(b, "OnTriggerEnter", a);
+						a.gameObject.SendMessage("OnTriggerEnter", b);
+						b.gameObject.SendMessage("OnTriggerEnter", a);
 					} else {
-						Send(a, "OnCollisionEnter", new Collision { gameObject = b.gameObject });
-						Send(b, "OnCollisionEnter", new Collision { gameObject = a.gameObject });
+						a.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = b.gameObject });
+						b.gameObject.SendMessage("OnCollisionEnter", new Collision { gameObject = a.gameObject });
 					}
 				}
 			}
 			foreach ((Collider a, Collider b) in contacts) {
 				if (!touching.Contains((a, b)) && Engine.IsLive(a) && Engine.IsLive(b) && (a.isTrigger || b.isTrigger)) {
-					Send(a, "OnTriggerExit", b);
-					Send(b, "OnTriggerExit", a);
+					a.gameObject.SendMessage("OnTriggerExit", b);
+					b.gameObject.SendMessage("OnTriggerExit", a);
 				}
 			}
 			contacts.Clear();
