@@ -259,7 +259,7 @@ public class DemoScene {
 		for (int i = 0; i < 3; i++) {
 			obj.AddComponent<AudioSource>();
 		}
-		Body(obj, false);
+		Body(obj, false).mass = 1000;
 		Box<BoxCollider>(obj, new Vector3(2, 1.5f, 4));
 		for (int i = 0; i < 4; i++) {
 			Vector3 wheel = position + At(i % 2 == 0 ? -0.9f : 0.9f, i < 2 ? -1.4f : 1.4f);

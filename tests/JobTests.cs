@@ -100,7 +100,7 @@ public class JobTests : SceneTest {
 		Assert.False(scene.window.GetComponent<Renderer>().enabled);
 		Assert.False(scene.brick.GetComponent<Rigidbody>().isKinematic);
 		Assert.False(scene.mainBox.GetComponent<Renderer>().enabled);
-		Assert.True(scene.car.GetComponent<Rigidbody>().velocity.magnitude > 100);
+		Assert.True(scene.car.GetComponent<Rigidbody>().velocity.magnitude > 50);
 	}
 
 	[Fact]
@@ -187,8 +187,10 @@ public class JobTests : SceneTest {
 		UltimateOrbitCamera orbit = scene.mainCamera.GetComponent<UltimateOrbitCamera>();
 		Assert.True(orbit.enabled && orbit.target.name == "CameraPoint");
 		WheelCollider[] wheels = scene.car.GetComponentsInChildren<WheelCollider>();
-		Do("hold W");
+		Vector3 seat = scene.player.transform.position;
+		Do("hold W 100");
 		Assert.All(wheels, w => Assert.Equal(-300, w.motorTorque));
+		Assert.True(Vector3.Distance(seat, scene.player.transform.position) > 1);
 		Do("wait 0.02", "hold S");
 		Assert.All(wheels, w => Assert.Equal(300, w.motorTorque));
 		Do("wait 0.02", "hold A");
@@ -213,6 +215,8 @@ public class JobTests : SceneTest {
 		Assert.Equal("CarNode2", bot.nextNode.name);
 		Assert.Equal(-40, wheels[0].steerAngle);
 		Assert.Equal(-200, wheels[0].motorTorque, 3);
+		Do("wait 6");
+		Assert.Equal("CarNode3", bot.nextNode.name);
 	}
 
 	[Fact]

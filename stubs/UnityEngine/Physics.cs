@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity's code): plain physics. Colliders are axis-aligned boxes, bodies fall to
-// the ground at y = 0 and move by their velocity, joints carry their bodies, and overlaps send contact messages.
+// the ground at y = 0 and move by their velocity, wheel colliders plainly drive, steer and brake their body, joints
+// carry their bodies, and overlaps send contact messages.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -87,6 +88,10 @@ namespace UnityEngine {
 	public static class Physics {
 		/// <summary>Every layer but 2, "Ignore Raycast".</summary>
 		const int DefaultMask = ~4;
+		/// <summary>Speed gained per second by one unit of wheel torque on one unit of mass.</summary>
+		const float WheelGrip = 2;
+		/// <summary>Speed lost per second by a rolling body that no torque drives.</summary>
+		const float RollingDrag = 3;
 		internal static readonly HashSet<(Collider, Collider)> contacts = new HashSet<(Collider, Collider)>();
 
 		public static bool Raycast (Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = DefaultMask) {
@@ -183,6 +188,22 @@ namespace UnityEngine {
 			foreach (Rigidbody body in Engine.Live<Rigidbody>()) {
 				if (body.isKinematic) {
 					continue;
+				}
+				// Wheels roll their body along its forward axis, without slip: torque drives it, brakes and rolling
+				// drag stop it, and steered wheels turn it as an axle does.
+				WheelCollider[] wheels = body.GetComponentsInChildren<WheelCollider>().Where(Engine.IsLive).ToArray();
+				if (wheels.Length > 0) {
+					Vector3 forward = body.transform.forward;
+					float speed = Vector3.Dot(body.velocity, forward);
+					float torque = wheels.Sum(w => w.motorTorque);
+					speed += torque * WheelGrip / body.mass * dt;
+					float stop = (wheels.Sum(w => w.brakeTorque) * WheelGrip / body.mass + (torque == 0 ? RollingDrag : 0)) * dt;
+					speed = System.Math.Sign(speed) * System.Math.Max(System.Math.Abs(speed) - stop, 0);
+					WheelCollider[] steered = wheels.Where(w => w.steerAngle != 0).ToArray();
+					double yawRate = steered.Sum(w => speed * System.Math.Tan(w.steerAngle * System.Math.PI / 180)
+						/ (2 * Vector3.Dot(w.transform.position - body.transform.position, forward)));
+					body.transform.Rotate(0, (float) (yawRate / System.Math.Max(steered.Length, 1) * 180 / System.Math.PI * dt), 0);
+					body.velocity = body.transform.forward * speed + Vector3.up * body.velocity.y;
 				}
 				body.velocity.y -= 9.81f * dt;
 				Vector3 position = body.transform.position + body.velocity * dt;
