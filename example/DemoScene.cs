@@ -295,31 +295,38 @@ public class DemoScene {
 		Turn(yaw);
 	}
 
-	/// <summary>Runs one typed command: hold KEY[,KEY...] [FRAMES], wait SECONDS, turn YAW [PITCH], show TAG.</summary>
+	/// <summary>Runs one typed command: hold KEY[,KEY...] [FRAMES], wait SECONDS, turn YAW [PITCH], show TAG. A command
+	/// that can't be read gives the commands line.</summary>
 	public string Command (string line) {
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-		float Number (int i) { return words.Length > i ? float.Parse(words[i], CultureInfo.InvariantCulture) : 0; }
+		float[] numbers = new float[words.Length + 2];
+		bool Numbers (int from) {
+			return words.Skip(from)
+				.Select((word, i) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out numbers[from + i]))
+				.All(read => read);
+		}
 		switch (words.FirstOrDefault()) {
-		case "hold":
+		case "hold" when words.Length > 1 && words[1].Split(',').All(Enum.GetNames<KeyCode>().Contains) && Numbers(2):
 			KeyCode[] keys = words[1].Split(',').Select(Enum.Parse<KeyCode>).ToArray();
 			foreach (KeyCode key in keys) {
 				Input.Hold(key);
 			}
-			for (int i = words.Length > 2 ? (int) Number(2) : 1; i > 0; i--) {
+			for (int i = words.Length > 2 ? (int) numbers[2] : 1; i > 0; i--) {
 				Engine.Frame();
 			}
 			foreach (KeyCode key in keys) {
 				Input.Release(key);
 			}
 			return "";
-		case "wait":
-			Engine.Run(Number(1));
+		case "wait" when words.Length > 1 && Numbers(1):
+			Engine.Run(numbers[1]);
 			return "";
-		case "turn":
-			Turn(Number(1), Number(2));
+		case "turn" when words.Length > 1 && Numbers(1):
+			Turn(numbers[1], numbers[2]);
 			return "";
-		case "show":
-			return string.Concat(GameObject.FindGameObjectsWithTag(words[1]).Select(o => o.name + " " + o.transform.position + "\n"));
+		case "show" when words.Length > 1:
+			return string.Concat(GameObject.FindGameObjectsWithTag(words[1]).Select(o => o.name + " " + o.transform.position + " " + o.transform.eulerAngles
+				+ (o.GetComponent<Renderer>() && !o.GetComponent<Renderer>().enabled ? " hidden" : "") + "\n"));
 		default:
 			return "commands: hold KEY[,KEY...] [FRAMES] | wait SECONDS | turn YAW [PITCH] | show TAG\n";
 		}
