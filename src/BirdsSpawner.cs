@@ -35,7 +35,7 @@ public class BirdsSpawner : MonoBehaviour
     {
         while (k < airNodes.Length)
         {
-            if (Vector3.Distance(airNodes[k].transform.position, player.transform.position) > 10f && Vector3.Distance(airNodes[k].transform.position, player.transform.position) < 3000f)
+            if (Vector3.Distance(airNodes[k].transform.position, player.transform.position) > 10f && Vector3.Distance(airNodes[k].transform.position, player.transform.position) < 200f)
             {
                 Instantiate(bird, airNodes[k].transform.position, transform.rotation);
                 maxBirds--;

@@ -66,17 +66,20 @@ public class Car : MonoBehaviour
         {
             if (Input.GetKey(KeyCode.S))
             {
-                if (Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward) > 0)
+                if (Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward) < 0)
                 {
                     for (int i = 0; i < 4; i++)
                     {
                         wheelColliders[i].GetComponent<WheelCollider>().brakeTorque = 1500f;
                     }
                 }
-                for (int i = 0; i < 4; i++)
+                else
                 {
-                    wheelColliders[i].GetComponent<WheelCollider>().brakeTorque = 0;
-                    wheelColliders[i].GetComponent<WheelCollider>().motorTorque = carSpeed;
+                    for (int i = 0; i < 4; i++)
+                    {
+                        wheelColliders[i].GetComponent<WheelCollider>().brakeTorque = 0;
+                        wheelColliders[i].GetComponent<WheelCollider>().motorTorque = carSpeed;
+                    }
                 }
             }
             if (Input.GetKeyDown(KeyCode.S))
@@ -99,17 +102,20 @@ public class Car : MonoBehaviour
             }
             if (Input.GetKey(KeyCode.W))
             {
-                if (Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward) < 0)
+                if (Vector3.Dot(GetComponent<Rigidbody>().velocity, transform.forward) > 0)
                 {
                     for (int i = 0; i < 4; i++)
                     {
                         wheelColliders[i].GetComponent<WheelCollider>().brakeTorque = 1500f;
                     }
                 }
-                for (int i = 0; i < 4; i++)
+                else
                 {
-                    wheelColliders[i].GetComponent<WheelCollider>().brakeTorque = 0;
-                    wheelColliders[i].GetComponent<WheelCollider>().motorTorque = -carSpeed;
+                    for (int i = 0; i < 4; i++)
+                    {
+                        wheelColliders[i].GetComponent<WheelCollider>().brakeTorque = 0;
+                        wheelColliders[i].GetComponent<WheelCollider>().motorTorque = -carSpeed;
+                    }
                 }
             }
             if (Input.GetKeyDown(KeyCode.W))

@@ -56,7 +56,7 @@ public class DragRigidbody : MonoBehaviour {
 				joint.GetComponent<SpringJoint> ().connectedBody = null;
 				obj = null;
 			}
-			if (joint.GetComponent<HingeJoint> ().connectedBody == obj.GetComponent<Rigidbody>() && 
+			else if (joint.GetComponent<HingeJoint> ().connectedBody == obj.GetComponent<Rigidbody>() && 
 			    Vector3.Distance (joint.transform.position, obj.transform.position) > 1) {
 				joint.GetComponent<HingeJoint> ().connectedBody = null;
 				obj = null;

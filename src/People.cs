@@ -54,7 +54,7 @@ public class People : MonoBehaviour
 
     void Update()
     {
-    	peopleBody.transform.localRotation = Quaternion.Euler(new Vector3(peopleBody.transform.localRotation.z, 0, peopleBody.transform.localRotation.z));
+    	peopleBody.transform.localRotation = Quaternion.Euler(new Vector3(peopleBody.transform.localEulerAngles.x, 0, peopleBody.transform.localEulerAngles.z));
     	if (peopleMode == 1) {
 			if (Vector3.Distance(transform.position, destObj.transform.position) < 2) {
 				SetDestObj();

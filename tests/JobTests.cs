@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityStandardAssets.Characters.FirstPerson;
@@ -176,6 +178,20 @@ public class JobTests : SceneTest {
 		scene.Turn(90);
 		Engine.Run(0.1f);
 		Assert.NotEqual(joint.position, scene.crate.transform.position);
+
+		TextWriter console = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
+		scene.Turn(0);
+		Input.Hold(KeyCode.Mouse1);
+		Engine.Frame();
+		Assert.True(joint.GetComponent<SpringJoint>().connectedBody == scene.crate.GetComponent<Rigidbody>());
+		scene.Place(At(7.5f, -10), 90);
+		Input.Hold(KeyCode.F);
+		Engine.Frame();
+		Console.SetError(console);
+		Assert.True(joint.GetComponent<SpringJoint>().connectedBody == null);
+		Assert.Equal("", errors.ToString());
 	}
 
 	[Fact]
@@ -192,7 +208,11 @@ public class JobTests : SceneTest {
 		Assert.All(wheels, w => Assert.Equal(-300, w.motorTorque));
 		Assert.True(Vector3.Distance(seat, scene.player.transform.position) > 1);
 		Do("wait 0.02", "hold S");
+		Assert.All(wheels, w => Assert.Equal(1500, w.brakeTorque));
+		Do("wait 2", "hold S 10");
 		Assert.All(wheels, w => Assert.Equal(300, w.motorTorque));
+		Do("hold W");
+		Assert.All(wheels, w => Assert.Equal(1500, w.brakeTorque));
 		Do("wait 0.02", "hold A");
 		Assert.Equal(-40, wheels[0].steerAngle);
 		Do("wait 0.02", "hold D");

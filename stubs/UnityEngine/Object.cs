@@ -188,20 +188,21 @@ namespace UnityEngine {
 			}
 		}
 
-		/// <summary>The world rotation as Euler angles from 0 to 360, about z, then x, then y; at x = 90 or 270, z is 0.</summary>
-		public Vector3 eulerAngles {
-			get {
-				Vector3 f = forward, r = right, u = up;
-				double x = System.Math.Atan2(-f.y, System.Math.Sqrt(f.x * f.x + f.z * f.z)), y, z = 0;
-				if (System.Math.Abs(f.y) > 0.99999f) {
-					y = System.Math.Atan2(-r.z, r.x);
-				} else {
-					y = System.Math.Atan2(f.x, f.z);
-					z = System.Math.Atan2(r.y, u.y);
-				}
-				float Degrees (double radians) { return (float) ((radians * 180 / System.Math.PI % 360 + 360) % 360) % 360; }
-				return new Vector3(Degrees(x), Degrees(y), Degrees(z));
+		public Vector3 eulerAngles { get { return Angles(rotation); } }
+		public Vector3 localEulerAngles { get { return Angles(localRot); } }
+
+		/// <summary>A rotation as Euler angles from 0 to 360, about z, then x, then y; at x = 90 or 270, z is 0.</summary>
+		static Vector3 Angles (Quaternion rotation) {
+			Vector3 f = rotation * Vector3.forward, r = rotation * Vector3.right, u = rotation * Vector3.up;
+			double x = System.Math.Atan2(-f.y, System.Math.Sqrt(f.x * f.x + f.z * f.z)), y, z = 0;
+			if (System.Math.Abs(f.y) > 0.99999f) {
+				y = System.Math.Atan2(-r.z, r.x);
+			} else {
+				y = System.Math.Atan2(f.x, f.z);
+				z = System.Math.Atan2(r.y, u.y);
 			}
+			float Degrees (double radians) { return (float) ((radians * 180 / System.Math.PI % 360 + 360) % 360) % 360; }
+			return new Vector3(Degrees(x), Degrees(y), Degrees(z));
 		}
 
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
