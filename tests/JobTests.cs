@@ -179,13 +179,13 @@ public class JobTests : SceneTest {
 		Engine.Run(0.1f);
 		Assert.NotEqual(joint.position, scene.crate.transform.position);
 
-		TextWriter console = Console.Error;
-		StringWriter errors = new StringWriter();
-		Console.SetError(errors);
 		scene.Turn(0);
 		Input.Hold(KeyCode.Mouse1);
 		Engine.Frame();
 		Assert.True(joint.GetComponent<SpringJoint>().connectedBody == scene.crate.GetComponent<Rigidbody>());
+		TextWriter console = Console.Error;
+		StringWriter errors = new StringWriter();
+		Console.SetError(errors);
 		scene.Place(At(7.5f, -10), 90);
 		Input.Hold(KeyCode.F);
 		Engine.Frame();
