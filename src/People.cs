@@ -182,7 +182,7 @@ public class People : MonoBehaviour
 			PhysOn();
 			int randMoney = UnityEngine.Random.Range(0, 3);
 			for (int i = 0; i < randMoney; i++) {
-				GameObject newMoney = (GameObject) Instantiate(money, new Vector3(transform.position.x, transform.position.y + 2, transform.position.z), transform.rotation);
+				GameObject newMoney = Instantiate(money, new Vector3(transform.position.x, transform.position.y + 2, transform.position.z), transform.rotation);
 				newMoney.GetComponent<Rigidbody>().AddForce(transform.up * 1, ForceMode.Impulse);
 				newMoney.GetComponent<Rigidbody>().AddTorque(5,5,5, ForceMode.Impulse);
 			}

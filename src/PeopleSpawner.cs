@@ -45,13 +45,13 @@ public class PeopleSpawner:MonoBehaviour
 			{
 				if( type == 1 || type == 2)
 				{
-					GameObject person = (GameObject) Instantiate(people[ Random.Range(0, people.Length) ], nodes[k].transform.position, this.transform.rotation);
+					GameObject person = Instantiate(people[ Random.Range(0, people.Length) ], nodes[k].transform.position, this.transform.rotation);
 					person.GetComponent<People>().peopleType = type;
 					maxPeople -= 1;
 				}
 				if( type == 3)
 				{
-					GameObject person = (GameObject) Instantiate(cop, nodes[k].transform.position, this.transform.rotation);
+					GameObject person = Instantiate(cop, nodes[k].transform.position, this.transform.rotation);
 					person.GetComponent<People>().peopleType = type;
 				}
 				k++;
