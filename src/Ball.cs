@@ -125,8 +125,6 @@ public class Ball : MonoBehaviour
                         rb.AddForce((hits[i].collider.transform.position - gameObject.transform.position) * 10f);
                         rb.isKinematic = false;
                     }
-                    MeshCollider[] meshColliders = hits[i].collider.gameObject.transform.parent.GetComponentsInChildren<MeshCollider>();
-                    Transform[] transforms = hits[i].collider.gameObject.transform.parent.GetComponentsInChildren<Transform>();
                     if (hits[i].collider.gameObject.transform.parent.transform.parent.GetComponent<Renderer>())
                     {
                         hits[i].collider.gameObject.transform.parent.transform.parent.GetComponent<Renderer>().enabled = false;
