@@ -10,7 +10,6 @@ public class Pause : MonoBehaviour {
 	void Start () {
 		player = GameObject.FindGameObjectWithTag("Player");
 		Time.timeScale = 1;
-		Time.timeScale = 1;
 		if(Application.loadedLevelName != "MainMenu"){
 			Cursor.lockState = CursorLockMode.Locked;
       		Cursor.visible = false;
