@@ -9,24 +9,24 @@ public class RollDoor:MonoBehaviour
 	/// True holds the door at startPos. OpenDoor sets false, moving it 0.4 units per second toward
 	/// endPos.
 	/// </summary>
-	bool open = true;
+	bool closed = true;
 	void  Start (){
 		startPos = transform.localPosition;
 		endPos = startPos + transform.up * zOffset;
 	}
 	void  Update (){
-		if(!open)
+		if(!closed)
 			transform.localPosition = Vector3.MoveTowards(transform.localPosition, endPos, Time.deltaTime * 0.4f);		
 		else
 			transform.localPosition = Vector3.MoveTowards(transform.localPosition, startPos, Time.deltaTime * 0.4f); 
 	}
 	public void  DoorState (){
-		open = !open;
+		closed = !closed;
 	}
 	public void  OpenDoor (){
-		open = false;
+		closed = false;
 	}
 	public void  CloseDoor (){
-		open = true;
+		closed = true;
 	}
 }
