@@ -53,8 +53,8 @@ public class PlayerParams:MonoBehaviour
 		}
 	}
 	void  FixedUpdate (){
-		moneyText.text = Mathf.Round(playerMoney) + "$";
-		wantedText.text = Mathf.Round(wantedLevel) + "/4";
+		moneyText.text = playerMoney + "$";
+		wantedText.text = wantedLevel + "/4";
 	}
 	public void  Damage (float damage, Vector3 hitForce ){
 		// Once dead, further hits are ignored until CameraFade restores health.
@@ -207,7 +207,7 @@ public class PlayerParams:MonoBehaviour
 		prisonTime = Random.Range(72,120);
 		for(int i=prisonTime; i>=0; i--)
 		{
-			prisonText.text = Mathf.Round(i) + " Days";
+			prisonText.text = i + " Days";
 			yield return new WaitForSeconds(0.25f);
 		}
 		prisonAudio.PlayOneShot(prisonOpen);
